@@ -51,6 +51,10 @@ namespace PELRITO
         public bool LanternRepel => player != null && player.lanternHeld;
         public bool Invuln => invulnT > 0f;
 
+        // ------------------------------------------------------------------ boot
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
+        static void Boot() { new GameObject("GameRoot").AddComponent<GameRoot>(); }
+
         // ------------------------------------------------------------------
         void Awake()
         {
@@ -862,8 +866,7 @@ namespace PELRITO
 
         void UpdateHud()
         {
-            // Shows "£" even though the loot toast and the win card use "$".
-            uStatus.text = "£" + money + "    pages " + notesRead.Count + "/8" + (player.hasLantern ? "    [F] lantern" : "");
+            uStatus.text = "$" + money + "    pages " + notesRead.Count + "/8" + (player.hasLantern ? "    [F] lantern" : "");
             if (state == GameState.Intro && !introCard) uObjective.text = "Pitch black. Feel around for something to light.";
             else if (state == GameState.Play)
             {

@@ -18,10 +18,9 @@ namespace PELRITO
         void Awake()
         {
             wanderDir = UnityEngine.Random.insideUnitCircle.normalized;
-            // Awake uses mode as it is when the component is added; setting mode later leaves this
-            // scale as it was.
-            baseVisScale = mode == GhostMode.Entity ? 1.6f : 1f;
         }
+        // Start, not Awake: CreateGhost sets mode after AddComponent has already run Awake.
+        void Start() { baseVisScale = mode == GhostMode.Entity ? 1.6f : 1f; }
         float baseVisScale = 1f;
 
         void Update()
@@ -30,7 +29,7 @@ namespace PELRITO
             if (g == null || g.player == null) return;
             Vector2 p = transform.position, pl = g.player.transform.position;
 
-            if (mode == GhostMode.Old)
+            if (mode == GhostMode.Guide)
             {
                 // guide: slowly drift toward the guide target (or the player)
                 Vector2 t = (guideTarget != null ? guideTarget() : pl) + new Vector2(0, 0.4f);
@@ -41,7 +40,7 @@ namespace PELRITO
             else
             {
                 float d = Vector2.Distance(p, pl);
-                // lantern repels all non-Old ghosts
+                // lantern repels all non-Guide ghosts
                 bool repel = g.LanternRepel && d < (mode == GhostMode.Entity ? 5.5f : 4.0f);
                 // A detect range of 999 means the Entity is in effect always aggro; its aggro flag
                 // is also never cleared below.
@@ -88,8 +87,8 @@ namespace PELRITO
             if (sr)
             {
                 Color c = mode == GhostMode.Entity ? new Color(0.05f, 0.04f, 0.07f) :
-                        mode == GhostMode.Old ? new Color(0.78f, 0.84f, 0.95f) : new Color(0.7f, 0.8f, 0.92f);
-                float a = (mode == GhostMode.Old ? 0.5f : 0.82f) * (0.82f + 0.18f * Mathf.Sin(Time.time * 6f + home.x));
+                        mode == GhostMode.Guide ? new Color(0.78f, 0.84f, 0.95f) : new Color(0.7f, 0.8f, 0.92f);
+                float a = (mode == GhostMode.Guide ? 0.5f : 0.82f) * (0.82f + 0.18f * Mathf.Sin(Time.time * 6f + home.x));
                 sr.color = new Color(c.r, c.g, c.b, a);
             }
         }
