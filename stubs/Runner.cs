@@ -21,11 +21,11 @@ namespace UnityEngine
         {
             Boot();
             string line, shown = Shown();
-            Console.Write(Screen());
+            Console.Write(Stamp(shown));
             while ((line = Console.ReadLine()) != null)
             {
                 bool running = Play(line);
-                if (Shown() != shown) { shown = Shown(); Console.Write(Screen()); }
+                if (Shown() is var now && now != shown) Console.Write(Stamp(shown = now));
                 if (!running) break;
             }
         }
@@ -83,7 +83,8 @@ namespace UnityEngine
             now.OfType<MonoBehaviour>().Where(b => b.Live && b.enabled && b.gameObject.activeInHierarchy);
 
         // the time, then what Shown gives
-        public static string Screen() => $"-- {Time.time:0.00}s  {Shown()}\n";
+        public static string Screen() => Stamp(Shown());
+        static string Stamp(string shown) => $"-- {Time.time:0.00}s  {shown}\n";
 
         // the camera's position, then every UI Text on screen, in the order made
         static string Shown()
