@@ -29,7 +29,7 @@ namespace UnityEngine
         }
 
         public static T[] FindObjectsOfType<T>() where T : Component =>
-            all.OfType<T>().Where(c => c.Live && c.gameObject.activeInHierarchy).ToArray();
+            all.OfType<T>().Where(c => c.OnStage).ToArray();
     }
 
     public class ScriptableObject : Object
@@ -82,6 +82,7 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         internal bool Live => !destroyed && !gameObject.destroyed;
+        internal bool OnStage => Live && gameObject.activeInHierarchy;
     }
 
     public class Behaviour : Component

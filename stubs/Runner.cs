@@ -72,7 +72,7 @@ namespace UnityEngine
             var now = Object.all.ToArray();
             foreach (var b in Running(now).Where(b => !b.started)) { b.started = true; b.Call("Start"); }
             foreach (var b in Running(now)) b.Call("FixedUpdate");
-            foreach (var rb in now.OfType<Rigidbody2D>().Where(rb => rb.Live && rb.gameObject.activeInHierarchy))
+            foreach (var rb in now.OfType<Rigidbody2D>().Where(rb => rb.OnStage))
                 rb.transform.position += (Vector3)(rb.linearVelocity * Time.fixedDeltaTime);
             foreach (var b in Running(now)) b.Call("Update");
             foreach (var b in Running(now)) b.Call("LateUpdate");
@@ -80,7 +80,7 @@ namespace UnityEngine
 
         // checked as each one's turn comes, so what a behaviour destroys earlier in the frame is skipped
         static IEnumerable<MonoBehaviour> Running(Component[] now) =>
-            now.OfType<MonoBehaviour>().Where(b => b.Live && b.enabled && b.gameObject.activeInHierarchy);
+            now.OfType<MonoBehaviour>().Where(b => b.OnStage && b.enabled);
 
         // the time, then what Shown gives
         public static string Screen() => Stamp(Shown());
