@@ -896,6 +896,7 @@ namespace PELRITO
                 return spot.ContainsKey(Kind.Candle) ? spot[Kind.Candle] : (spot.ContainsKey(Kind.Matches) ? spot[Kind.Matches] : P);
             if (floor == Floor.Ground)
             {
+                if (escape) return G(Kind.FrontDoor);
                 if (!hasKey) return G(Kind.CellarKey);
                 if (!hasPryBar) return G(Kind.PryBar);
                 // The cellar door is the goal only once both the key and the pry bar are held,
@@ -904,6 +905,7 @@ namespace PELRITO
             }
             if (floor == Floor.Cellar)
             {
+                if (escape) return G(Kind.UpStairs);
                 if (!player.hasLantern) return G(Kind.Lantern);
                 if (!shelfPushed) return G(Kind.Shelf);
                 return G(Kind.Hatch);

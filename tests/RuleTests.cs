@@ -72,6 +72,13 @@ namespace PELRITO.Tests
             Assert.Equal(new Vector2(24, -9), Goal());
             Take(24, 9);
             Assert.Equal(new Vector2(23, -9), Goal());
+            Take(23, 9);
+            At(15, 7); Play("");
+            Assert.Equal(new Vector2(1, -1), Goal());
+            Take(1, 1);
+            Assert.Equal(new Vector2(4, -3), Goal());
+            Take(4, 3);
+            Assert.Equal(new Vector2(1, -8), Goal());
         }
     }
 }
