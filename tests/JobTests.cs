@@ -266,10 +266,14 @@ namespace PELRITO.Tests
         {
             Runner.Boot();
             var report = MapData.Validate();
-            Assert.Contains("floor0 'Greveholm — Ground Floor' 38x26 widthsOk=False | D:1 S:1 c:1 T:1", report);
-            Assert.Contains("floor0 ROW WIDTH MISMATCH y=12: 41 vs 38", report);
-            Assert.Contains("floor0 ROW WIDTH MISMATCH y=20: 40 vs 38", report);
-            Assert.Equal(5, report.Split("MISMATCH").Length - 1);
+            Assert.Contains("floor0 'Greveholm — Ground Floor' 38x26 widthsOk=True | D:1 S:1 c:1 T:1", report);
+            Assert.Contains("floor1 'The Cellar' 34x22 widthsOk=True", report);
+            Assert.Contains("floor2 'The Vaults' 40x25 widthsOk=True", report);
+            Assert.DoesNotContain("MISMATCH", report);
+            var row = MapData.Cellar[10];
+            MapData.Cellar[10] += ".";
+            try { Assert.Contains("floor1 ROW WIDTH MISMATCH y=10: 35 vs 34", MapData.Validate()); }
+            finally { MapData.Cellar[10] = row; }
         }
 
         [Fact]
