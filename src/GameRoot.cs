@@ -70,9 +70,7 @@ namespace PELRITO
             BuildPlayer();
             BuildUI();
             LoadFloor(Floor.Ground, "START");
-            ShowCard("T H E   I N H E R I T A N C E\n<size=22>— Greveholm Manor —</size>",
-                     "Your grandfather, Aldous Greve, is dead.\n\nYour father went before him, so the manor — and everything in it —\nfalls to you. The buyers come at dawn. <i>Take what is worth taking,</i>\nthe solicitor wrote, <i>and be done with the place.</i>\n\nHis road is long and private. No one else lives out here.\nThe key turns. The door swings into perfect darkness.\n\nYou cannot see a thing. Somewhere ahead, something is very cold.",
-                     "▸   P R E S S   [ E ]   T O   B E G I N   ◂");
+            ShowCard(StoryData.Title + "\n<size=22>" + StoryData.Subtitle + "</size>", StoryData.Intro, StoryData.IntroHint);
             introCard = true;
             state = GameState.Intro;
             shotMode = System.Array.IndexOf(System.Environment.GetCommandLineArgs(), "-shot") >= 0;
@@ -638,26 +636,26 @@ namespace PELRITO
             {
                 case Kind.Matches:
                     hasMatches = true; Consume(it);
-                    Toast("A box of matches, half full. They rattle like teeth.", 3.2f); Sfx(SfxGen.Pickup);
+                    Toast(StoryData.MatchesLine, 3.2f); Sfx(SfxGen.Pickup);
                     // Taking either item tries to light the candle, so matches and candle can be
                     // found in any order.
                     TryLight(); break;
                 case Kind.Candle:
                     hasCandle = true; Consume(it);
-                    Toast("A taper in a brass holder, cold as the room.", 3.2f); Sfx(SfxGen.Pickup);
+                    Toast(StoryData.CandleLine, 3.2f); Sfx(SfxGen.Pickup);
                     TryLight(); break;
                 case Kind.Lantern:
                     // Both the lantern flag here and the one on Player are set. Player's flag
                     // drives the repel and the HUD.
                     hasLantern = true; player.hasLantern = true; Consume(it);
-                    Toast("Grandfather's oil lantern, trimmed and full. Hold its shutter [F] and the flame flares — the dead, and worse, recoil from it.", 5f);
+                    Toast(StoryData.LanternLine, 5f);
                     Sfx(SfxGen.Pickup); break;
                 case Kind.CellarKey:
                     hasKey = true; Consume(it);
-                    Toast("Under the folded linens, where Margaret kept her pearls: a heavy iron key.", 3.2f); Sfx(SfxGen.Pickup); break;
+                    Toast(StoryData.KeyLine, 3.2f); Sfx(SfxGen.Pickup); break;
                 case Kind.PryBar:
                     hasPryBar = true; Consume(it);
-                    Toast("A pry bar, hung with the honest tools in the carriage house.", 3.2f); Sfx(SfxGen.Pickup); break;
+                    Toast(StoryData.PryBarLine, 3.2f); Sfx(SfxGen.Pickup); break;
                 case Kind.Loot:
                     var ld = LootEntry(it.payload); money += ld.cost; Consume(it);
                     Toast(ld.name + "  (+$" + ld.cost + ")", 3.2f); Sfx(SfxGen.Pickup); break;
@@ -666,8 +664,8 @@ namespace PELRITO
                     // notesRead de-duplicates them.
                     notesRead.Add(it.payload); OpenReading(it.payload); break;
                 case Kind.CellarDoor:
-                    if (!hasKey) { Toast("Locked — a newer iron lock than the door deserves.", 3.2f); break; }
-                    Toast("The key turns. Cold, wet air climbs the stairs to meet you.", 3.2f);
+                    if (!hasKey) { Toast(StoryData.CellarLockedLine, 3.2f); break; }
+                    Toast(StoryData.CellarOpenLine, 3.2f);
                     Transition(Floor.Cellar, "U"); break;
                 case Kind.UpStairs:
                     if (floor == Floor.Cellar) Transition(Floor.Ground, "D");
@@ -677,7 +675,7 @@ namespace PELRITO
                     if (!shelfPushed)
                     {
                         shelfPushed = true;
-                        Toast("You set your shoulder to the shelving. It grinds aside — a hatch behind it, bolted and barred.", 4f);
+                        Toast(StoryData.ShelfLine, 4f);
                         // Adds the hatch live, because the cellar builder only adds it on reloads
                         // where shelfPushed is already true.
                         AddInter(Kind.Hatch, 23, 9, 0, 1.3f, false);
@@ -685,15 +683,15 @@ namespace PELRITO
                     }
                     break;
                 case Kind.Hatch:
-                    if (!hasPryBar) { Toast("Bolted fast. You'll need something to pry it.", 3.2f); break; }
-                    Toast("The bolts shriek free. Below, cut stone descends into the dark.", 3.2f);
+                    if (!hasPryBar) { Toast(StoryData.HatchStuckLine, 3.2f); break; }
+                    Toast(StoryData.HatchOpenLine, 3.2f);
                     Sfx(SfxGen.Boom);
                     Transition(Floor.Basement, "U"); break;
                 case Kind.FrontDoor:
-                    if (!escape) { Toast("It will not open. The house has closed itself around you.", 3.2f); break; }
+                    if (!escape) { Toast(StoryData.FrontDoorLockedLine, 3.2f); break; }
                     // escaped is set before Win so OnCaught ignores a catch that lands in the same
                     // frame.
-                    escaped = true; Toast("The door gives. Grey dawn. RUN.", 3.2f); Win(); break;
+                    escaped = true; Toast(StoryData.FrontDoorOpenLine, 3.2f); Win(); break;
             }
         }
 
@@ -720,7 +718,7 @@ namespace PELRITO
             player.candleLit = true;
             Sfx(SfxGen.Match);
             flashT = 0.7f;
-            Toast("The candle takes. A parlour swims out of the black — dust deep as snowfall, cobwebs strung from every cornice, the wallpaper peeling like old skin. Nothing here has been touched in years.", 5.5f);
+            Toast(StoryData.RevealLine, 5.5f);
             // Lighting the candle is what moves the game from Intro to Play.
             state = GameState.Play;
             SetFloorLook();
@@ -736,9 +734,9 @@ namespace PELRITO
             notesRead.Add(8);
             Sfx(SfxGen.Sting);
             Shake(0.55f);
-            Toast("The cells fold inward and open onto a single chamber. Five shapes lie in a ring, grey and still and somehow singing. You have found them. You have found all of them.", 4f);
-            QueueMsg(3.8f, "The cold behind you takes a shape. Black, and ragged, and older than the house. Two pale eyes open in it, and fix on you, and it is HUNGRY.");
-            QueueMsg(7.6f, "As it rises, the five let go at last — five pale lights tearing upward through the stone, free of its heart. For a breath, it is distracted. RUN.");
+            Toast(StoryData.CenterRevealLine, 4f);
+            QueueMsg(3.8f, StoryData.EntityManifestLine);
+            QueueMsg(7.6f, StoryData.VictimsFreedLine);
             // The entity spawns beside the chamber, not on the player, which gives a moment before
             // contact.
             SpawnEntity(centerPos + new Vector2(0.4f, -0.6f));
@@ -762,10 +760,10 @@ namespace PELRITO
             if (state != GameState.Play && state != GameState.Intro) return;
             if (escaped) return;
             state = GameState.Dead;
-            string line = byEntity ? "The cold catches up. It folds over you the way it folded over her — slowly, and forever." : StoryData.DeathLines[Random.Range(0, StoryData.DeathLines.Length)];
+            string line = byEntity ? StoryData.DeathByEntity : StoryData.DeathLines[Random.Range(0, StoryData.DeathLines.Length)];
             Sfx(SfxGen.Boom);
             Shake(0.7f);
-            ShowCard("<size=30>—</size>", line, "[E] it has not finished with you");
+            ShowCard("<size=30>—</size>", line, StoryData.DeadHint);
         }
 
         void Respawn()
@@ -785,8 +783,8 @@ namespace PELRITO
             state = GameState.Won;
             Sfx(SfxGen.Free);
             string s = "You burst from Greveholm as the sky goes grey, and the door slams the cold back inside.\n\nThe valuables will fetch $" + money + ".\nFive of the lost are free of its heart.\nYou read " + notesRead.Count + " of 8 pages of the truth.";
-            if (notesRead.Count >= 8) s += "\n\nYou read his whole confession — and you understand. You leave the manor to the buyers,\nand the thing in the well to its hunger, and you never, ever come back.";
-            ShowCard("D A W N", s, "[R] begin again        [Esc] quit");
+            if (notesRead.Count >= 8) s += StoryData.WinAllNotes;
+            ShowCard(StoryData.WinTitle, s, StoryData.WinHint);
         }
 
         void Restart()
@@ -801,9 +799,7 @@ namespace PELRITO
             // intro card.
             CloseOverlay(GameState.Intro);
             LoadFloor(Floor.Ground, "START");
-            ShowCard("T H E   I N H E R I T A N C E\n<size=22>— Greveholm Manor —</size>",
-                     "Your grandfather, Aldous Greve, is dead.\n\nYour father went before him, so the manor — and everything in it —\nfalls to you. The buyers come at dawn. <i>Take what is worth taking,</i>\nthe solicitor wrote, <i>and be done with the place.</i>\n\nHis road is long and private. No one else lives out here.\nThe key turns. The door swings into perfect darkness.\n\nYou cannot see a thing. Somewhere ahead, something is very cold.",
-                     "▸   P R E S S   [ E ]   T O   B E G I N   ◂");
+            ShowCard(StoryData.Title + "\n<size=22>" + StoryData.Subtitle + "</size>", StoryData.Intro, StoryData.IntroHint);
             introCard = true;
             state = GameState.Intro;
         }
@@ -867,12 +863,12 @@ namespace PELRITO
         void UpdateHud()
         {
             uStatus.text = "$" + money + "    pages " + notesRead.Count + "/8" + (player.hasLantern ? "    [F] lantern" : "");
-            if (state == GameState.Intro && !introCard) uObjective.text = "Pitch black. Feel around for something to light.";
+            if (state == GameState.Intro && !introCard) uObjective.text = StoryData.ObjFindLight;
             else if (state == GameState.Play)
             {
-                if (floor == Floor.Ground) uObjective.text = player.candleLit ? "Search the manor. Take the valuables. Find the way below." : "Pitch black. Feel around for something to light.";
-                else if (floor == Floor.Cellar) uObjective.text = shelfPushed ? "A bolted hatch behind the shelving. Find a pry bar." : "The cellar. Find what he kept down here.";
-                else uObjective.text = escape ? "IT IS AWAKE.  GET OUT OF THE HOUSE." : "Down. Through the warren of cells. Find its centre.";
+                if (floor == Floor.Ground) uObjective.text = player.candleLit ? StoryData.ObjAct1 : StoryData.ObjFindLight;
+                else if (floor == Floor.Cellar) uObjective.text = shelfPushed ? StoryData.ObjAct2Bar : StoryData.ObjAct2;
+                else uObjective.text = escape ? StoryData.ObjEscape : StoryData.ObjMaze;
             }
             if (state == GameState.Reading || state == GameState.Dead || state == GameState.Won) uObjective.text = "";
         }

@@ -165,7 +165,7 @@ namespace PELRITO
             "You burst from Greveholm as the sky goes grey, and the door slams the cold back inside.\n\n" +
             "The valuables will fetch ${0}.\nFive of the lost are free of its heart.\nYou read {1} of 8 pages of the truth.";
         /// <summary>
-        /// Appended after WinBody, presumably when all eight pages were read.
+        /// Appended to the win text when all eight pages were read.
         /// </summary>
         public const string WinAllNotes = "\n\nYou read his whole confession — and you understand. You leave the manor to the buyers,\nand the thing in the well to its hunger, and you never, ever come back.";
         public const string WinHint = "[R] begin again        [Esc] quit";
