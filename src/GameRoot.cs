@@ -338,9 +338,8 @@ namespace PELRITO
             var vis = new GameObject("vis"); vis.transform.SetParent(go.transform, false);
             var sr = vis.AddComponent<SpriteRenderer>();
             sr.sprite = m == GhostMode.Entity ? Art.Entity : (m == GhostMode.Guide ? Art.Guide : Art.Ghost);
-            // The sorting order reuses W (30), which keeps ghosts above tiles (order 0) and
-            // interactables (order 10).
-            sr.sortingOrder = W; sr.sharedMaterial = Materials.Unlit;
+            // Order 30 keeps ghosts above tiles (order 0) and interactables (order 10).
+            sr.sortingOrder = 30; sr.sharedMaterial = Materials.Unlit;
             g.vis = vis.transform; g.sr = sr;
             ghosts.Add(g);
             return g;

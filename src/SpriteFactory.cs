@@ -164,11 +164,9 @@ namespace PELRITO
                     Rect2(3, 6, 10, 1, C(0.45f, 0.38f, 0.16f));
                     Rect2(3, 6, 1, 3, C(0.45f, 0.38f, 0.16f));
                     Rect2(12, 6, 1, 3, C(0.45f, 0.38f, 0.16f));
-                    // 16 is written out here in place of T; both give the same index while T stays
-                    // 16.
-                    px[3 * 16 + 3] = C(1f, 0.7f, 0.22f);
-                    px[3 * 16 + 12] = C(1f, 0.7f, 0.22f);
-                    px[5 * 16 + 8] = C(1f, 0.75f, 0.25f);
+                    px[3 * T + 3] = C(1f, 0.7f, 0.22f);
+                    px[3 * T + 12] = C(1f, 0.7f, 0.22f);
+                    px[5 * T + 8] = C(1f, 0.75f, 0.25f);
                     break;
 
                 default:
