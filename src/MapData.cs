@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Rendering;
-using UnityEngine.Rendering.Universal;
 
 namespace PELRITO
 {
@@ -163,7 +161,7 @@ namespace PELRITO
             {
                 // An empty Rows array throws here, so every floor needs at least one row.
                 int w = f.Rows[0].Length;
-                var c = new System.Collections.Generic.Dictionary<char, int>();
+                var c = new Dictionary<char, int>();
                 bool widthOk = true;
                 for (int y = 0; y < f.Rows.Length; y++)
                 {

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace PELRITO
 {
     /// <summary>Everything the player reads.</summary>
